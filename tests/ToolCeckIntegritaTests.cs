@@ -62,9 +62,8 @@ namespace DaltaZa.Tests
             // transaction E through M2, K9 on B, and five optional links on C.
             Assert.Equal(13, new ToolCeckIntegrita().Ceck(Connessione));
 
-            Assert.Equal("1,4", Leggi(Connessione, "SELECT group_concat(idMovimento) FROM (SELECT idMovimento FROM tabMovimenti ORDER BY idMovimento)"));
-            Assert.Equal("U1 B1 L1 N N", Leggi(Connessione, "SELECT idUtente||' '||idBeneficiario||' '||idLuogo||' '||idCausaleSP||' '||idDettaglioSP FROM tabMovimenti WHERE idMovimento = '1'"));
-            Assert.Equal("N N N N N", Leggi(Connessione, "SELECT idUtente||' '||idBeneficiario||' '||idLuogo||' '||idCausaleSP||' '||idDettaglioSP FROM tabMovimenti WHERE idMovimento = '4'"));
+            Assert.Equal("1 U1 B1 L1 N N,4 N N N N N", Leggi(Connessione, @"SELECT group_concat(Riga) FROM (SELECT idMovimento||' '||idUtente||' '||idBeneficiario||' '||
+                idLuogo||' '||idCausaleSP||' '||idDettaglioSP AS Riga FROM tabMovimenti ORDER BY idMovimento)"));
             Assert.Equal("C1 C3 N|D1 N|M1|O1|K1 K2 K9", Leggi(Connessione, @"SELECT
                 (SELECT group_concat(idCausale, ' ') FROM (SELECT idCausale FROM tabCausali ORDER BY 1)) || '|' ||
                 (SELECT group_concat(idDettaglio, ' ') FROM (SELECT idDettaglio FROM tabDettagli ORDER BY 1)) || '|' ||
@@ -81,11 +80,12 @@ namespace DaltaZa.Tests
         {
             string Connessione = CreaDatabase();
             Esegui(Connessione, "CREATE TRIGGER blocca BEFORE DELETE ON tabCausali BEGIN SELECT RAISE(ABORT, 'bloccato'); END;");
-            string Prima = Leggi(Connessione, "SELECT group_concat(idMovimento||idUtente||idDettaglioSP) FROM tabMovimenti");
+            string Movimenti = "SELECT group_concat(idMovimento||idUtente||idDettaglioSP) FROM tabMovimenti";
+            string Prima = Leggi(Connessione, Movimenti);
 
             Assert.Throws<SQLiteException>(() => new ToolCeckIntegrita().Ceck(Connessione));
 
-            Assert.Equal(Prima, Leggi(Connessione, "SELECT group_concat(idMovimento||idUtente||idDettaglioSP) FROM tabMovimenti"));
+            Assert.Equal(Prima, Leggi(Connessione, Movimenti));
             Assert.Equal("4", Leggi(Connessione, "SELECT count(*) FROM tabCausali"));
         }
     }
