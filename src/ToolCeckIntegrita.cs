@@ -28,7 +28,7 @@ namespace DaltaZa
             // since a repeated UPDATE or DELETE just finds the same rows again or none.
             List<string> movimentiDaEliminareCasual = new List<string>();
             List<string> movimentiDaEliminareUtenti = new List<string>();
-            List<string> moviemntiDaEliminareBeneficiari = new List<string>();
+            List<string> movimentiDaEliminareBeneficiari = new List<string>();
             List<string> movimentiDaEliminareLuoghi = new List<string>();
             List<string> movimentiDaEliminareCausali = new List<string>();
             List<string> movimentiDaEliminareDettagli = new List<string>();
@@ -392,7 +392,7 @@ namespace DaltaZa
                                 if (beneficiariEsistenti.Find(x => x == dr["idBeneficiario"].ToString()) == null)
                                 {
                                     Console.WriteLine("Beneficiario " + dr["idBeneficiario"].ToString());
-                                    moviemntiDaEliminareBeneficiari.Add(dr["idLegame"].ToString());
+                                    movimentiDaEliminareBeneficiari.Add(dr["idLegame"].ToString());
                                     ContProblemi += 1;
                                 }
                                 if (luoghiEsistenti.Find(x => x == dr["idLuogo"].ToString()) == null)
@@ -467,9 +467,9 @@ namespace DaltaZa
                     }
                     SQLStatement = "UPDATE tabMovimenti SET idBeneficiario = 'N' WHERE idLegame = @idLegame";
                     cmd.CommandText = SQLStatement;
-                    for (int i = 0; i < moviemntiDaEliminareBeneficiari.Count; i++)
+                    for (int i = 0; i < movimentiDaEliminareBeneficiari.Count; i++)
                     {
-                        cmd.Parameters.AddWithValue("@idLegame", moviemntiDaEliminareBeneficiari[i]);
+                        cmd.Parameters.AddWithValue("@idLegame", movimentiDaEliminareBeneficiari[i]);
                         cmd.ExecuteNonQuery();
                         cmd.Parameters.Clear();
                     }
