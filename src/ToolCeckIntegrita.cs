@@ -37,10 +37,10 @@ namespace DaltaZa
             // These lists hold master-record ids whose parent is missing. They are removed from
             // the matching "existing" list so that children pointing at them also count as broken,
             // and are then deleted at the end.
-            List<string> EliminaMovimentiConCausaleEsistenti = new List<string>();
-            List<string> EliminaMovimentiConDettaglioEsistenti = new List<string>();
-            List<string> EliminaMovimentiConMetodoEsistenti = new List<string>();
-            List<string> EliminaMovimentiConOperazioneEsistenti = new List<string>();
+            List<string> causaliDaEliminare = new List<string>();
+            List<string> dettagliDaEliminare = new List<string>();
+            List<string> metodiDaEliminare = new List<string>();
+            List<string> operazioniDaEliminare = new List<string>();
             // All ids are compared as strings from ToString(), so a NULL column becomes an empty
             // string. It only matches an existing id if such a string was loaded.
             List<string> gruppiEsistenti = new List<string>();
@@ -214,7 +214,7 @@ namespace DaltaZa
                                 {
                                     
                                     Console.WriteLine(dr["idCausale"].ToString());
-                                    EliminaMovimentiConCausaleEsistenti.Add(dr["idCausale"].ToString());
+                                    causaliDaEliminare.Add(dr["idCausale"].ToString());
                                     ContProblemi += 1;
                                 }
 
@@ -224,9 +224,9 @@ namespace DaltaZa
                     // Dropping the orphaned categories here, before details and transactions are
                     // checked, makes details and transactions that use them count as broken too.
                     // Moving this after those scans would hide them.
-                    for (int i = 0; i < EliminaMovimentiConCausaleEsistenti.Count; i++)
+                    for (int i = 0; i < causaliDaEliminare.Count; i++)
                     {
-                        causaliEsistenti.Remove(EliminaMovimentiConCausaleEsistenti[i]);
+                        causaliEsistenti.Remove(causaliDaEliminare[i]);
                     }
 
                     // Details are checked against the category list after it has been pruned, so
@@ -245,7 +245,7 @@ namespace DaltaZa
                                 {
                                     
                                     Console.WriteLine(dr["idDettaglio"].ToString());
-                                    EliminaMovimentiConDettaglioEsistenti.Add(dr["idDettaglio"].ToString());
+                                    dettagliDaEliminare.Add(dr["idDettaglio"].ToString());
                                     ContProblemi += 1;
                                 }
 
@@ -254,9 +254,9 @@ namespace DaltaZa
                     }
                     // Pruned before the transaction scan for the same cascade reason. Details have
                     // no 'N' exemption here.
-                    for (int i = 0; i < EliminaMovimentiConDettaglioEsistenti.Count; i++)
+                    for (int i = 0; i < dettagliDaEliminare.Count; i++)
                     {
-                        dettagliEsistenti.Remove(EliminaMovimentiConDettaglioEsistenti[i]);
+                        dettagliEsistenti.Remove(dettagliDaEliminare[i]);
                     }
 
                     // A payment method is orphaned when its account is missing. idUtente is read
@@ -274,7 +274,7 @@ namespace DaltaZa
                                 {
                                     
                                     Console.WriteLine(dr["idMetodo"].ToString());
-                                    EliminaMovimentiConMetodoEsistenti.Add(dr["idMetodo"].ToString());
+                                    metodiDaEliminare.Add(dr["idMetodo"].ToString());
                                     ContProblemi += 1;
                                 }
 
@@ -283,9 +283,9 @@ namespace DaltaZa
                     }
                     // Pruning methods before operations are checked lets a missing account cascade
                     // to operations.
-                    for (int i = 0; i < EliminaMovimentiConMetodoEsistenti.Count; i++)
+                    for (int i = 0; i < metodiDaEliminare.Count; i++)
                     {
-                        metodiEsistenti.Remove(EliminaMovimentiConMetodoEsistenti[i]);
+                        metodiEsistenti.Remove(metodiDaEliminare[i]);
                     }
 
                     SQLStatement = "SELECT idOperazione, idMetodo, idTipoMovimento, idStato, Operazione, Note, idCausale, idDettaglio FROM tabOperazioni";
@@ -302,16 +302,16 @@ namespace DaltaZa
                                 if (metodiEsistenti.Find(x => x == dr["idMetodo"].ToString()) == null)
                                 {
                                     Console.WriteLine(dr["idOperazione"].ToString());
-                                    EliminaMovimentiConOperazioneEsistenti.Add(dr["idOperazione"].ToString());
+                                    operazioniDaEliminare.Add(dr["idOperazione"].ToString());
                                     ContProblemi += 1;
                                 }
 
                             }
                         }
                     }
-                    for (int i = 0; i < EliminaMovimentiConOperazioneEsistenti.Count; i++)
+                    for (int i = 0; i < operazioniDaEliminare.Count; i++)
                     {
-                        operazioniEsistenti.Remove(EliminaMovimentiConOperazioneEsistenti[i]);
+                        operazioniEsistenti.Remove(operazioniDaEliminare[i]);
                     }
 
                     // Accounts whose linked account is missing are only printed. They are not
@@ -519,9 +519,9 @@ namespace DaltaZa
                     /*elimino causali */
                     SQLStatement = "DELETE FROM tabCausali WHERE idCausale = @idCausale";
                     cmd.CommandText = SQLStatement;
-                    for (int i = 0; i < EliminaMovimentiConCausaleEsistenti.Count; i++)
+                    for (int i = 0; i < causaliDaEliminare.Count; i++)
                     {
-                        cmd.Parameters.AddWithValue("@idCausale", EliminaMovimentiConCausaleEsistenti[i]);
+                        cmd.Parameters.AddWithValue("@idCausale", causaliDaEliminare[i]);
                         cmd.ExecuteNonQuery();
                         cmd.Parameters.Clear();
                     }
@@ -530,27 +530,27 @@ namespace DaltaZa
                     /*elimino dettagli */
                     SQLStatement = "DELETE FROM tabDettagli WHERE idDettaglio = @idDettaglio";
                     cmd.CommandText = SQLStatement;
-                    for (int i = 0; i < EliminaMovimentiConDettaglioEsistenti.Count; i++)
+                    for (int i = 0; i < dettagliDaEliminare.Count; i++)
                     {
-                        cmd.Parameters.AddWithValue("@idDettaglio", EliminaMovimentiConDettaglioEsistenti[i]);
+                        cmd.Parameters.AddWithValue("@idDettaglio", dettagliDaEliminare[i]);
                         cmd.ExecuteNonQuery();
                         cmd.Parameters.Clear();
                     }
                     /*elimino operazioni */
                     SQLStatement = "DELETE FROM tabOperazioni WHERE idOperazione = @idOperazione";
                     cmd.CommandText = SQLStatement;
-                    for (int i = 0; i < EliminaMovimentiConOperazioneEsistenti.Count; i++)
+                    for (int i = 0; i < operazioniDaEliminare.Count; i++)
                     {
-                        cmd.Parameters.AddWithValue("@idOperazione", EliminaMovimentiConOperazioneEsistenti[i]);
+                        cmd.Parameters.AddWithValue("@idOperazione", operazioniDaEliminare[i]);
                         cmd.ExecuteNonQuery();
                         cmd.Parameters.Clear();
                     }
                     /*elimino metodi */
                     SQLStatement = "DELETE FROM tabMetodi WHERE idMetodo = @idMetodo";
                     cmd.CommandText = SQLStatement;
-                    for (int i = 0; i < EliminaMovimentiConMetodoEsistenti.Count; i++)
+                    for (int i = 0; i < metodiDaEliminare.Count; i++)
                     {
-                        cmd.Parameters.AddWithValue("@idMetodo", EliminaMovimentiConMetodoEsistenti[i]);
+                        cmd.Parameters.AddWithValue("@idMetodo", metodiDaEliminare[i]);
                         cmd.ExecuteNonQuery();
                         cmd.Parameters.Clear();
                     }
