@@ -26,7 +26,7 @@ namespace DaltaZa
             // These lists hold idLegame values taken from transactions, so one entry can stand for
             // several rows that share the same idLegame. Duplicates are possible and harmless,
             // since a repeated UPDATE or DELETE just finds the same rows again or none.
-            List<string> movimentiDaEliminareCasual = new List<string>();
+            List<string> movimentiDaEliminareContiOperazioni = new List<string>();
             List<string> movimentiDaEliminareUtenti = new List<string>();
             List<string> movimentiDaEliminareBeneficiari = new List<string>();
             List<string> movimentiDaEliminareLuoghi = new List<string>();
@@ -356,14 +356,14 @@ namespace DaltaZa
                                 if (contiEsistenti.Find(x => x == dr["idConto"].ToString()) == null)
                                 {
                                     Console.WriteLine("Conto " + dr["idConto"].ToString());
-                                    movimentiDaEliminareCasual.Add(dr["idLegame"].ToString());
+                                    movimentiDaEliminareContiOperazioni.Add(dr["idLegame"].ToString());
                                     ContProblemi += 1;
                                 }
                                     
                                 if (contiEsistenti.Find(x => x == dr["idConto2"].ToString()) == null)
                                 {
                                     Console.WriteLine("Conto2 " + dr["idConto2"].ToString());
-                                    movimentiDaEliminareCasual.Add(dr["idLegame"].ToString());
+                                    movimentiDaEliminareContiOperazioni.Add(dr["idLegame"].ToString());
                                     ContProblemi += 1;
                                 }
                                 // 'N' on idOperazione means "no operation" and is exempt. The
@@ -374,7 +374,7 @@ namespace DaltaZa
                                 {
 
                                     Console.WriteLine("Operazione " + dr["idOperazione"].ToString());
-                                    movimentiDaEliminareCasual.Add(dr["idLegame"].ToString());
+                                    movimentiDaEliminareContiOperazioni.Add(dr["idLegame"].ToString());
                                     ContProblemi += 1;
 
                                 }
@@ -493,9 +493,9 @@ namespace DaltaZa
                     /*elimino movimenti*/
                     SQLStatement = "DELETE FROM tabMovimenti WHERE idLegame = @idLegame";
                     cmd.CommandText = SQLStatement;
-                    for (int i = 0; i < movimentiDaEliminareCasual.Count; i++)
+                    for (int i = 0; i < movimentiDaEliminareContiOperazioni.Count; i++)
                     {
-                        cmd.Parameters.AddWithValue("@idLegame", movimentiDaEliminareCasual[i]);
+                        cmd.Parameters.AddWithValue("@idLegame", movimentiDaEliminareContiOperazioni[i]);
                         cmd.ExecuteNonQuery();
                         cmd.Parameters.Clear();
                     }
